@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-[System.Serializable]
-	
-public class DoubleFloatEvent : UnityEvent<float, float> { }
-
 public class BackgroundChange : MonoBehaviour
 {
 	/// <summary>

@@ -186,7 +186,7 @@ public class GameControle : MonoBehaviour
         }
     }
 
-    public void GameOver(DeadType deadType, object[] param)
+    public void GameOver(DeadType deadType, params object[] param)
     {
         restartCount += 1;
         // Shows an interstitial on every eighth game over.
