@@ -71,8 +71,8 @@ public class Asteroid : MonoBehaviour
     }    
     public void Move()
     {
-        // Movement is per frame and not scaled by deltaTime: with AsteroidSpeed 1 it moves 0.1
+        // Movement is per frame and not scaled by deltaTime: with _asteroidSpeed 1 it moves 0.1
         // units a frame, or 6 units a second at 60 fps.
-        thisTransform.Translate(new Vector3(0, -GameControle.AsteroidSpeed * 0.1f, 0));
+        thisTransform.Translate(new Vector3(0, -GameControle._asteroidSpeed * 0.1f, 0));
     }
 }

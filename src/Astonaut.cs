@@ -76,8 +76,8 @@ public class Astonaut : MonoBehaviour
 
     public void Move()
     {
-        // It falls at the same per-frame rate as the asteroids.
-        thisTransform.Translate(new Vector3(0, -GameControle.AsteroidSpeed * 0.1f, 0));
+        // It falls per frame like the asteroids, at the astronauts' own speed.
+        thisTransform.Translate(new Vector3(0, -GameControle._astronautSpeed * 0.1f, 0));
     }
 
 

@@ -209,6 +209,7 @@ public class GameControle : MonoBehaviour
         Astonaut.Stop();
 
         gameOver = true;
+        canMove = false;
         rocketControle.Frize();
     }
 
@@ -239,7 +240,7 @@ public class GameControle : MonoBehaviour
         HideAllSpawned();
         spawnwed = new List<GameObject>();
 
-        StartCoroutine(PreInit());
+        Initialization();
     }
 
     private void Update()
