@@ -292,7 +292,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
@@ -368,7 +367,7 @@ namespace UnityEngine
     {
         static readonly System.Random source = new System.Random();
         public static int Range(int min, int max) => source.Next(min, max);
-        public static float Range(float min, float max) => min + (float)source.NextDouble() * (max - min);
+        public static float Range(float min, float max) => min + (float)(source.Next(int.MaxValue) / (double)(int.MaxValue - 1)) * (max - min);
     }
 
     public static class Time

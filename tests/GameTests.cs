@@ -119,7 +119,7 @@ public class GameTests
         float overRocket = WorldPoint.Rigth - 0.5f;
         var spawns = new List<PoolObject>();
         var xs = new List<float>();
-        while (spawns.Count < 40)
+        while (spawns.Count < 100)
         {
             Run("wait 0.02");
             foreach (var spawned in InPlay<PoolObject>())
@@ -135,9 +135,9 @@ public class GameTests
         Assert.StartsWith("aaaB", order.Replace("A", ""));
         Assert.Single(order, 'B');
         Assert.All(order.Split('A')[1..^1], between => Assert.InRange(between.Length, 2, 7));
-        Assert.All(Enumerable.Range(0, 40).Where(i => order[i] == 'A'), i => Assert.Equal(overRocket, xs[i], 3));
+        Assert.All(Enumerable.Range(0, 100).Where(i => order[i] == 'A'), i => Assert.Equal(overRocket, xs[i], 3));
         Assert.Contains(xs, x => x != overRocket);
-        Assert.Contains(Enumerable.Range(0, 40), i => order[i] == 'a' && xs[i] == overRocket);
+        Assert.Contains(Enumerable.Range(0, 100), i => order[i] == 'a' && xs[i] == overRocket);
     }
 
     [Fact]
