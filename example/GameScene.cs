@@ -10,10 +10,11 @@ public class GameScene
 {
     public const string Commands = "commands: play, restart, leaderboard, touch, release, wait SECONDS";
 
-    public GameObject Player, MenuWindow, GameWindow, GameOverWindow, ForgetAstronaut;
     public GameControle Control;
     public UIControle UI;
     private TouchPhase? touch;
+
+    public GameObject Player => Control.Player;
 
     public static GameScene Load()
     {
@@ -23,40 +24,37 @@ public class GameScene
         camera.orthographicSize = 5;
         camera.aspect = 9f / 16;
 
-        var s = new GameScene { Player = Make("Player", null, "Player") };
-        s.Player.transform.position = new Vector3(0, -3.5f, 0);
-        var effects = s.Player.AddComponent<RocketVisualEffects>();
-        effects.Fire = Part<ParticleSystem>("Fire", s.Player);
+        var player = Make("Player", null, "Player");
+        player.transform.position = new Vector3(0, -3.5f, 0);
+        var effects = player.AddComponent<RocketVisualEffects>();
+        effects.Fire = Part<ParticleSystem>("Fire", player);
         effects.Fire.gameObject.SetActive(false);
-        effects.LeftGass = Part<ParticleSystem>("LeftGass", s.Player);
-        effects.RightGass = Part<ParticleSystem>("RightGass", s.Player);
-        s.Player.AddComponent<Rigidbody2D>();
-        s.Player.AddComponent<CapsuleCollider2D>().size = new Vector2(0.6f, 1.2f);
-        var rocket = s.Player.AddComponent<RocketControle>();
+        effects.LeftGass = Part<ParticleSystem>("LeftGass", player);
+        effects.RightGass = Part<ParticleSystem>("RightGass", player);
+        player.AddComponent<Rigidbody2D>();
+        player.AddComponent<CapsuleCollider2D>().size = new Vector2(0.6f, 1.2f);
+        var rocket = player.AddComponent<RocketControle>();
 
         var game = Make("GameControle");
-        s.Control = game.AddComponent<GameControle>();
-        s.Control.Player = s.Player;
+        var s = new GameScene { Control = game.AddComponent<GameControle>() };
+        s.Control.Player = player;
         s.UI = game.AddComponent<UIControle>();
         game.AddComponent<GPGDemo>();
         var pools = game.AddComponent<PoolSetup>();
 
         var canvas = Make("Canvas");
-        s.MenuWindow = Make("Menu", canvas);
-        s.GameWindow = Make("Game", canvas);
-        s.GameOverWindow = Make("GameOver", canvas);
-        s.UI.MenuWindow = s.MenuWindow;
-        s.UI.GameWindow = s.GameWindow;
-        s.UI.GameOverWindow = s.GameOverWindow;
+        s.UI.MenuWindow = Make("Menu", canvas);
+        s.UI.GameWindow = Make("Game", canvas);
+        s.UI.GameOverWindow = Make("GameOver", canvas);
         s.UI.BestGame = Part<Text>("Best", canvas);
-        s.UI.ScoreGameText = Part<Text>("Score", s.GameWindow);
+        s.UI.ScoreGameText = Part<Text>("Score", s.UI.GameWindow);
         s.UI.ScoreGameText.text = "0";
-        s.UI.ScoreGameOverText = Part<Text>("Score", s.GameOverWindow);
-        s.UI.BestGameOver = Part<Text>("Best", s.GameOverWindow);
-        s.ForgetAstronaut = s.UI.ForgetAstronaut = Make("ForgetAstronaut", s.GameOverWindow);
-        s.UI.ForgetText = Part<Text>("ForgetText", s.ForgetAstronaut);
-        s.GameWindow.SetActive(false);
-        s.GameOverWindow.SetActive(false);
+        s.UI.ScoreGameOverText = Part<Text>("Score", s.UI.GameOverWindow);
+        s.UI.BestGameOver = Part<Text>("Best", s.UI.GameOverWindow);
+        s.UI.ForgetAstronaut = Make("ForgetAstronaut", s.UI.GameOverWindow);
+        s.UI.ForgetText = Part<Text>("ForgetText", s.UI.ForgetAstronaut);
+        s.UI.GameWindow.SetActive(false);
+        s.UI.GameOverWindow.SetActive(false);
 
         var background = Make("Background").AddComponent<BackgroundChange>();
         background.StarsStait = Part<ParticleSystem>("Stars", background.gameObject);
@@ -119,9 +117,9 @@ public class GameScene
         string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         switch (words.Length == 0 ? "" : words[0])
         {
-            case "play": Press(MenuWindow, UI.Play); break;
-            case "leaderboard": Press(MenuWindow, UI.OnButtonLeaderboardClick); break;
-            case "restart": Press(GameOverWindow, UI.Restart); break;
+            case "play": Press(UI.MenuWindow, UI.Play); break;
+            case "leaderboard": Press(UI.MenuWindow, UI.OnButtonLeaderboardClick); break;
+            case "restart": Press(UI.GameOverWindow, UI.Restart); break;
             case "touch": touch = TouchPhase.Began; break;
             case "release": if (touch != null) touch = TouchPhase.Ended; break;
             case "wait" when words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
@@ -151,8 +149,8 @@ public class GameScene
 
     public string State()
     {
-        string window = MenuWindow.activeSelf ? "menu" : GameWindow.activeSelf ? "game" : GameOverWindow.activeSelf ? "game over" : "none";
-        string forget = ForgetAstronaut.activeInHierarchy ? $" | {UI.ForgetText.text} at {ForgetAstronaut.transform.position}" : "";
+        string window = UI.MenuWindow.activeSelf ? "menu" : UI.GameWindow.activeSelf ? "game" : UI.GameOverWindow.activeSelf ? "game over" : "none";
+        string forget = UI.ForgetAstronaut.activeInHierarchy ? $" | {UI.ForgetText.text} at {UI.ForgetAstronaut.transform.position}" : "";
         return FormattableString.Invariant($"[{window}] score {UI.ScoreGameText.text} best {UI.BestGame.text}{forget} | rocket x {Player.transform.position.x:0.00}")
             + $" | astronauts {UnityEngine.Object.FindObjectsOfType<Astonaut>().Length} asteroids {UnityEngine.Object.FindObjectsOfType<Asteroid>().Length}";
     }

@@ -62,22 +62,27 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            var colliders = Active<Collider2D>().Where(c => c.enabled).ToList();
+            var colliders = Active<Collider2D>().Where(c => c.enabled).Select(c => (collider: c, simulated: Simulated(c))).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    if (!ReferenceEquals(a.gameObject, b.gameObject) && (a.isTrigger || b.isTrigger) && (Simulated(a) || Simulated(b)) && a.Overlaps(b))
+                    var ((a, aSimulated), (b, bSimulated)) = (colliders[i], colliders[j]);
+                    if (!ReferenceEquals(a.gameObject, b.gameObject) && (a.isTrigger || b.isTrigger) && (aSimulated || bSimulated) && a.Overlaps(b))
                         now.Add((a, b));
                 }
             var entered = now.Except(touching).ToList();
             touching = now;
             foreach (var (a, b) in entered)
             {
-                foreach (var m in a.gameObject.components.OfType<MonoBehaviour>().ToList()) Send(m, "OnTriggerEnter2D", b);
-                foreach (var m in b.gameObject.components.OfType<MonoBehaviour>().ToList()) Send(m, "OnTriggerEnter2D", a);
+                Enter(a, b);
+                Enter(b, a);
             }
+        }
+
+        static void Enter(Collider2D collider, Collider2D other)
+        {
+            foreach (var m in collider.gameObject.components.OfType<MonoBehaviour>().ToList()) Send(m, "OnTriggerEnter2D", other);
         }
 
         static bool Simulated(Collider2D collider)

@@ -244,7 +244,7 @@ public class GameTests
         Assert.Equal(rocketAt, scene.Player.transform.position);
         Assert.False(Body.simulated);
         Assert.Equal(("1", "1"), (scene.UI.ScoreGameOverText.text, scene.UI.BestGameOver.text));
-        Assert.True(scene.GameOverWindow.activeSelf && !scene.GameWindow.activeSelf);
+        Assert.True(scene.UI.GameOverWindow.activeSelf && !scene.UI.GameWindow.activeSelf);
         Assert.False(BackgroundChange.Instance.StarsStait.isPlaying);
     }
 
