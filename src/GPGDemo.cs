@@ -45,10 +45,12 @@ public class GPGDemo : MonoBehaviour
     {
         ((PlayGamesPlatform)Social.Active).ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
     }
-    public static long GetScore()
+    /// <summary>
+    /// Scores load asynchronously, so the player's score is handed to onLoaded when it arrives.
+    /// </summary>
+    public static void GetScore(System.Action<long> onLoaded)
     {
         
-        long score = 0;
         PlayGamesPlatform.Instance.LoadScores("YOUR_LEADERBOARD_ID",
               LeaderboardStart.PlayerCentered,
               1,
@@ -56,10 +58,9 @@ public class GPGDemo : MonoBehaviour
               LeaderboardTimeSpan.AllTime,
               (data) => {
                   IScore playerScore = data.PlayerScore;
-                  score = playerScore.value;
+                  onLoaded(playerScore.value);
                
               });
-         return score;
         
     }
 

@@ -96,8 +96,8 @@ public class RocketControle : MonoBehaviour
 
     public void InputControling()
     {
-        // Any touch that begins sets the flag and any that ends clears it, so lifting one of two
-        // fingers stops the push.
+        // Any touch that begins sets the flag and any that ends or is canceled clears it, so lifting
+        // one of two fingers stops the push.
         foreach (Touch touch in Input.touches)
         {
             switch (touch.phase)
@@ -107,6 +107,7 @@ public class RocketControle : MonoBehaviour
         
                     break;
                 case TouchPhase.Ended:
+                case TouchPhase.Canceled:
                     touched = false;
                     break;
             }

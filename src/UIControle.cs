@@ -46,15 +46,19 @@ public class UIControle : MonoBehaviour
         GameWindow.SetActive(true);
         MenuWindow.SetActive(false);
 
-        // When no local best exists but the leaderboard has one, it is restored locally. The spawn
-        // loop reads PlayerPrefs every tick and starts about 0.4 s later, so the best marker uses
-        // the restored value.
-        if(PlayerPrefs.GetInt("Astronauts") == 0 && GPGDemo.GetScore() != 0)
-        {
-            int tempScore = (int)GPGDemo.GetScore();
-            PlayerPrefs.SetInt("Astronauts", tempScore);
-            ChangeBest(tempScore.ToString());
-        }
+        // When no local best exists but the leaderboard has one, it is restored locally once it
+        // has loaded. The spawn loop reads PlayerPrefs every tick, so the best marker uses the
+        // restored value from then on.
+        if(PlayerPrefs.GetInt("Astronauts") == 0)
+            GPGDemo.GetScore((long loaded) =>
+            {
+                if (loaded != 0)
+                {
+                    int tempScore = (int)loaded;
+                    PlayerPrefs.SetInt("Astronauts", tempScore);
+                    ChangeBest(tempScore.ToString());
+                }
+            });
     }
 
     public void ChangeScore(string score)

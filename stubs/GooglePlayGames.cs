@@ -1,6 +1,7 @@
 // Stand-in for the Google Play Games plug-in, which can't be had here. Sign-in always succeeds.
 // Each leaderboard keeps the player's highest reported score in a text file in the working
 // directory (leaderboard_ID.txt), so that, like the server, it outlives a start of the game.
+// Loaded scores, like the server's answers, reach the game on the next frame.
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
@@ -70,7 +71,7 @@ namespace GooglePlayGames
 
         public void LoadScores(string board, LeaderboardStart start, int rowCount, LeaderboardCollection collection,
             LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback) =>
-            callback(new LeaderboardScoreData { PlayerScore = new Score(board, Stored(board)) });
+            Engine.NextFrame(() => callback(new LeaderboardScoreData { PlayerScore = new Score(board, Stored(board)) }));
 
         public void ShowLeaderboardUI(string board) => Console.WriteLine($"Leaderboard {board}: your best {Stored(board)}");
 

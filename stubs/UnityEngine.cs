@@ -18,13 +18,14 @@ namespace UnityEngine
         static List<Routine> routines = new List<Routine>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         static Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static List<Action> nextFrame = new List<Action>();
 
         class Routine { public MonoBehaviour owner; public IEnumerator body; public float until; public int frame; }
 
         /// <summary>Empties the scene, the clock, the touches and PlayerPrefs, as a fresh start of the game.</summary>
         public static void Clear()
         {
-            objects.Clear(); routines.Clear(); touching.Clear(); PlayerPrefs.values.Clear();
+            objects.Clear(); routines.Clear(); touching.Clear(); nextFrame.Clear(); PlayerPrefs.values.Clear();
             loaded = false; frame = 0; Input.touches = new Touch[0];
         }
 
@@ -36,10 +37,14 @@ namespace UnityEngine
             Starts();
         }
 
-        /// <summary>One frame: Start where due, physics, triggers, Update, then coroutines.</summary>
+        /// <summary>Queues a plug-in's callback for the next frame, as a service's answer reaches the game.</summary>
+        public static void NextFrame(Action callback) => nextFrame.Add(callback);
+
+        /// <summary>One frame: queued callbacks, Start where due, physics, triggers, Update, then coroutines.</summary>
         public static void Frame()
         {
             frame++;
+            var due = nextFrame.ToList(); nextFrame.Clear(); due.ForEach(callback => callback());
             Starts();
             foreach (var body in Active<Rigidbody2D>().Where(b => b.simulated && !b.isKinematic))
             {

@@ -289,6 +289,7 @@ public class GameTests
         GameScene second = GameScene.Load();
         Assert.Equal("0", second.UI.BestGame.text);
         second.Run("play");
+        second.Run("wait 0.02");
         Assert.Equal("4", second.UI.BestGame.text);
         Assert.Equal(4, PlayerPrefs.GetInt("Astronauts"));
     }
@@ -299,6 +300,9 @@ public class GameTests
         GPGDemo.OnLogOut();
         GPGDemo.OnAddScoreToLeaderBorad(4);
         Assert.Equal(1, Logged("Update Score Fail"));
-        Assert.Equal(0, GPGDemo.GetScore());
+        long loaded = -1;
+        GPGDemo.GetScore(best => loaded = best);
+        Run("wait 0.02");
+        Assert.Equal(0, loaded);
     }
 }
