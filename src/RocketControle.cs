@@ -34,7 +34,7 @@ public class RocketControle : MonoBehaviour
     public UnityEvent OnHitAstronaut;
 
     private bool touched = false;
-    private CapsuleCollider2D boxCollide2D;
+    private CapsuleCollider2D capsuleCollider;
 
     private void Awake()
     {
@@ -42,7 +42,7 @@ public class RocketControle : MonoBehaviour
         visualEffect = GetComponent<RocketVisualEffects>();
 
         rigidbody = GetComponent<Rigidbody2D>();
-        boxCollide2D = GetComponent<CapsuleCollider2D>();
+        capsuleCollider = GetComponent<CapsuleCollider2D>();
 
         rigidbody.isKinematic = true;
         rigidbody.simulated = false;
@@ -130,8 +130,8 @@ public class RocketControle : MonoBehaviour
 
         // Out only when the collider's full length, size.y scaled by localScale.x, is past an
         // edge, not when it first touches one.
-        if (transform.position.x - boxCollide2D.size.y * transform.localScale.x / 2 > WorldPoint.Rigth ||
-    transform.position.x + boxCollide2D.size.y * transform.localScale.x / 2 < WorldPoint.Left)
+        if (transform.position.x - capsuleCollider.size.y * transform.localScale.x / 2 > WorldPoint.Rigth ||
+    transform.position.x + capsuleCollider.size.y * transform.localScale.x / 2 < WorldPoint.Left)
         {
             OnOutZone.Invoke(DeadType.ZoneOut, null);
         }
