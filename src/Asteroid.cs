@@ -25,7 +25,7 @@ public class Asteroid : MonoBehaviour
     {
         if (activate)
         {
-            CheeckZoneOut();
+            CheckZoneOut();
             Move();
         }
     }
@@ -60,7 +60,7 @@ public class Asteroid : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         poolObj.ReturnToPool();
     }
-    public void CheeckZoneOut()
+    public void CheckZoneOut()
     {
         if(thisTransform.position.y< WorldPoint.Bottom-1.6f)
         {

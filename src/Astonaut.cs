@@ -6,7 +6,7 @@ public class Astonaut : MonoBehaviour
 {
  private Vector2 size;
     private BoxCollider2D coll;
-    private CircleCollider2D radiousColl;
+    private CircleCollider2D radiusColl;
     private Transform thisTransform;
     private bool activate;
     private PoolObject poolObj;
@@ -25,7 +25,7 @@ public class Astonaut : MonoBehaviour
     private void Awake()
     {
         thisTransform = transform;
-        radiousColl = GetComponent<CircleCollider2D>();
+        radiusColl = GetComponent<CircleCollider2D>();
         coll = GetComponent<BoxCollider2D>();
         poolObj = GetComponent<PoolObject>();
     }
@@ -34,7 +34,7 @@ public class Astonaut : MonoBehaviour
     {
         if (activate && !gameOver)
         {
-            CheeckZoneOut();
+            CheckZoneOut();
             Move();
         }
     }
@@ -44,10 +44,10 @@ public class Astonaut : MonoBehaviour
        
         gameOver = false;  
         thisTransform.localScale = new Vector3(1.3f,1.3f,1.3f);                      
-        radiousColl.enabled = true;
+        radiusColl.enabled = true;
         size = coll.size;
         activate = true;
-        radiousColl.radius = CathRadious;
+        radiusColl.radius = CathRadious;
     }
 
     private void OnTriggerEnter2D(Collider2D coll2D)
@@ -57,12 +57,12 @@ public class Astonaut : MonoBehaviour
             // This stops the fall, and disabling the catch collider keeps one astronaut from being
             // caught twice.
             activate = false;
-            radiousColl.enabled = false;
+            radiusColl.enabled = false;
             StartCoroutine(Scale(coll2D.transform));
         }
     }
     
-    public void CheeckZoneOut()
+    public void CheckZoneOut()
     {
         // Missing an astronaut ends the game, reported at its x position and the bottom edge.
         if (thisTransform.position.y < WorldPoint.Bottom-1f)

@@ -65,7 +65,7 @@ public class GPGDemo : MonoBehaviour
     }
 
 
-    public static void OnAddScoreToLeaderBorad(long score)
+    public static void OnAddScoreToLeaderBoard(long score)
     {
         // Success or failure is only logged, and a failed report is not retried.
         Social.ReportScore(score, "YOUR_LEADERBOARD_ID", (bool success) => {

@@ -52,7 +52,7 @@ public class GameControle : MonoBehaviour
 
     private bool canMove;
     private IEnumerator generating;
-    private List<GameObject> spawnwed;
+    private List<GameObject> spawned;
 
     /// <summary>
     /// Starts with gameOver set and init unset, so Update neither reads input nor moves the rocket
@@ -64,8 +64,8 @@ public class GameControle : MonoBehaviour
         StartPosition = Player.transform.position;
         // The enumerator is created once. StopCoroutine and a later StartCoroutine on the same
         // object resume it after its last yield, so its locals persist across runs.
-        generating = Genareting();
-        spawnwed = new List<GameObject>();
+        generating = Generating();
+        spawned = new List<GameObject>();
         gameOver = true;
     }
 
@@ -123,16 +123,16 @@ public class GameControle : MonoBehaviour
     /// </summary>
     private void HideAllSpawned()
     {
-        if (spawnwed == null)
+        if (spawned == null)
             return;
 
-        foreach (GameObject go in spawnwed)
+        foreach (GameObject go in spawned)
         {
             go.GetComponent<PoolObject>().ReturnToPool();
         }
     }
 
-    private IEnumerator Genareting()
+    private IEnumerator Generating()
     {
         int toAsteroid = Random.Range(0, 5);
         while (true)
@@ -145,7 +145,7 @@ public class GameControle : MonoBehaviour
             {
                 spawnedAstronaut += 1;
                 shownBest = true;
-                spawnwed.Add(Generator.Generate("Astronaut_Best"));
+                spawned.Add(Generator.Generate("Astronaut_Best"));
             }
             else
             {
@@ -155,12 +155,12 @@ public class GameControle : MonoBehaviour
                 {
                     counterToAsteroid = 0;
                     toAsteroid = UnityEngine.Random.Range(3, 9);
-                    spawnwed.Add(Generator.Generate("Asteroid_1"));
+                    spawned.Add(Generator.Generate("Asteroid_1"));
                 }
                 else
                 {
                     spawnedAstronaut += 1;
-                    spawnwed.Add(Generator.Generate("Astronaut_1"));
+                    spawned.Add(Generator.Generate("Astronaut_1"));
                 }
             }
             counterToAsteroid += 1;
@@ -180,7 +180,7 @@ public class GameControle : MonoBehaviour
     {
         if (score > PlayerPrefs.GetInt("Astronauts"))
         {
-            GPGDemo.OnAddScoreToLeaderBorad(score);
+            GPGDemo.OnAddScoreToLeaderBoard(score);
             PlayerPrefs.SetInt("Astronauts", score);
             OnBestChange.Invoke(score.ToString());
         }
@@ -210,7 +210,7 @@ public class GameControle : MonoBehaviour
 
         gameOver = true;
         canMove = false;
-        rocketControle.Frize();
+        rocketControle.Freeze();
     }
 
     public void Sucsess()
@@ -238,7 +238,7 @@ public class GameControle : MonoBehaviour
     public void Restart()
     {
         HideAllSpawned();
-        spawnwed = new List<GameObject>();
+        spawned = new List<GameObject>();
 
         Initialization();
     }
@@ -253,7 +253,7 @@ public class GameControle : MonoBehaviour
 
         if (!gameOver)
         {
-            rocketControle.InputControling();
+            rocketControle.InputControlling();
         }
 
         if (canMove)

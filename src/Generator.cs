@@ -10,9 +10,9 @@ public static class Generator
     /// </summary>
     private static Vector3 RandomPosition(Vector2 size)
     {
-        Vector3 result = new Vector3(Random.Range(WorldPoint.Left, WorldPoint.Rigth), WorldPoint.Top + size.y / 2, 0);
+        Vector3 result = new Vector3(Random.Range(WorldPoint.Left, WorldPoint.Right), WorldPoint.Top + size.y / 2, 0);
 
-        if (result.x - size.x / 2 < WorldPoint.Left || result.x + size.x / 2 > WorldPoint.Rigth)
+        if (result.x - size.x / 2 < WorldPoint.Left || result.x + size.x / 2 > WorldPoint.Right)
             return RandomPosition(size);
 
         return result;
@@ -27,8 +27,8 @@ public static class Generator
         if (pos - size.x / 2 < WorldPoint.Left)
             return new Vector3(WorldPoint.Left + size.x / 2, WorldPoint.Top + size.y / 2, 0);
 
-        if (pos + size.x / 2 > WorldPoint.Rigth)
-            return new Vector3(WorldPoint.Rigth - size.x / 2, WorldPoint.Top + size.y / 2, 0);
+        if (pos + size.x / 2 > WorldPoint.Right)
+            return new Vector3(WorldPoint.Right - size.x / 2, WorldPoint.Top + size.y / 2, 0);
 
         return new Vector3(pos, WorldPoint.Top + size.y / 2, 0);
     }
@@ -46,7 +46,7 @@ public static class Generator
         {
                 resultPos = CheckBound(RocketControle.Instance.transform.position.x, new Vector2(1, 1.6f));
             
-            return PoolManager.GetObjectyByName(name, resultPos, Quaternion.identity);
+            return PoolManager.GetObjectByName(name, resultPos, Quaternion.identity);
         }
 
         if (random > 0.5f)
@@ -58,6 +58,6 @@ public static class Generator
             resultPos = RandomPosition(new Vector2(1, 1));
         }
 
-        return PoolManager.GetObjectyByName(name, resultPos, Quaternion.identity);
+        return PoolManager.GetObjectByName(name, resultPos, Quaternion.identity);
     }
 }

@@ -30,7 +30,7 @@ public static class PoolManager
     /// <summary>
     /// Takes a free object from the pool of that name, places it and activates it.
     /// </summary>
-    public static GameObject GetObjectyByName(string name, Vector3 position, Quaternion rotation)
+    public static GameObject GetObjectByName(string name, Vector3 position, Quaternion rotation)
     {
         GameObject result = pools[name].GetObject().gameObject;
         result.transform.position = position;

@@ -16,7 +16,7 @@ public class DeadEvent : UnityEvent<DeadType, object[]>
 
 }
 /// <summary>
-/// Rocket physics and input; physics stays off until Initialization and again after Frize.
+/// Rocket physics and input; physics stays off until Initialization and again after Freeze.
 /// </summary>
 public class RocketControle : MonoBehaviour
 {
@@ -61,7 +61,7 @@ public class RocketControle : MonoBehaviour
         touched = false;
     }
 
-    public void Frize()
+    public void Freeze()
     {
         touched = false;
         visualEffect.StopPlay();
@@ -94,7 +94,7 @@ public class RocketControle : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    public void InputControling()
+    public void InputControlling()
     {
         // Any touch that begins sets the flag and any that ends or is canceled clears it, so lifting
         // one of two fingers stops the push.
@@ -130,7 +130,7 @@ public class RocketControle : MonoBehaviour
 
         // Out only when the collider's full length, size.y scaled by localScale.x, is past an
         // edge, not when it first touches one.
-        if (transform.position.x - capsuleCollider.size.y * transform.localScale.x / 2 > WorldPoint.Rigth ||
+        if (transform.position.x - capsuleCollider.size.y * transform.localScale.x / 2 > WorldPoint.Right ||
     transform.position.x + capsuleCollider.size.y * transform.localScale.x / 2 < WorldPoint.Left)
         {
             OnOutZone.Invoke(DeadType.ZoneOut, null);

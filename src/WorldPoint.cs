@@ -10,7 +10,7 @@ public static class WorldPoint
         get { return Camera.main.transform.position.x - HalfWidth; }
     }
 
-    public static float Rigth
+    public static float Right
     {
         get { return Camera.main.transform.position.x + HalfWidth; }
     }

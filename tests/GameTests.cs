@@ -100,7 +100,7 @@ public class GameTests
         Run("wait 0.1");
         Assert.Equal(y - 6 * 0.1f * GameControle.AstronautSpeed, astronaut.transform.position.y, 3);
 
-        var asteroid = PoolManager.GetObjectyByName("Asteroid_1", new Vector3(-2, WorldPoint.Bottom - 1.5f), Quaternion.identity);
+        var asteroid = PoolManager.GetObjectByName("Asteroid_1", new Vector3(-2, WorldPoint.Bottom - 1.5f), Quaternion.identity);
         Transform sprite = InPlay<ObjectRotator>().Single().transform;
         float angle = sprite.eulerAngles.z;
         Run("wait 0.02");
@@ -116,7 +116,7 @@ public class GameTests
         Physics2D.gravity = Vector2.zero;
         Run("play");
         scene.Player.transform.position = new Vector3(2.7f, -3.5f);
-        float overRocket = WorldPoint.Rigth - 0.5f;
+        float overRocket = WorldPoint.Right - 0.5f;
         var spawns = new List<PoolObject>();
         var xs = new List<float>();
         while (spawns.Count < 100)
@@ -143,7 +143,7 @@ public class GameTests
     [Fact]
     public void AFullPoolGrows()
     {
-        var taken = Enumerable.Range(0, 4).Select(_ => PoolManager.GetObjectyByName("Asteroid_1", Vector3.zero, Quaternion.identity));
+        var taken = Enumerable.Range(0, 4).Select(_ => PoolManager.GetObjectByName("Asteroid_1", Vector3.zero, Quaternion.identity));
         Assert.Equal(4, taken.Where(a => a.activeSelf).Distinct().Count());
     }
 
@@ -174,7 +174,7 @@ public class GameTests
         Assert.Equal(1.9f, GameControle._astronautSpeed, 3);
         Assert.Equal(1.9f, GameSpeed(), 3);
 
-        var asteroid = PoolManager.GetObjectyByName("Asteroid_1", new Vector3(-2, 3), Quaternion.identity);
+        var asteroid = PoolManager.GetObjectByName("Asteroid_1", new Vector3(-2, 3), Quaternion.identity);
         Run("wait 0.1");
         Assert.Equal(3 - 6 * 0.14f, asteroid.transform.position.y, 3);
 
@@ -199,7 +199,7 @@ public class GameTests
     public void HittingAnAsteroidExplodesAndEndsTheGame()
     {
         Run("play", "wait 0.35");
-        var asteroid = PoolManager.GetObjectyByName("Asteroid_1", scene.Player.transform.position, Quaternion.identity).GetComponent<Asteroid>();
+        var asteroid = PoolManager.GetObjectByName("Asteroid_1", scene.Player.transform.position, Quaternion.identity).GetComponent<Asteroid>();
         Run("wait 0.02");
         Assert.True(asteroid.Boom.gameObject.activeSelf && asteroid.Boom.isPlaying);
         Assert.StartsWith("[game over]", scene.State());
@@ -226,7 +226,7 @@ public class GameTests
     {
         Run("play", "wait 1.5");
         Assert.StartsWith("[game over]", scene.State());
-        Assert.True(scene.Player.transform.position.x > WorldPoint.Rigth);
+        Assert.True(scene.Player.transform.position.x > WorldPoint.Right);
         Run("wait 1");
         Assert.Equal(0, Logged("interstitial"));
     }
@@ -285,7 +285,7 @@ public class GameTests
     [Fact]
     public void PlayRestoresTheBestFromTheLeaderboardOnAFreshInstall()
     {
-        GPGDemo.OnAddScoreToLeaderBorad(4);
+        GPGDemo.OnAddScoreToLeaderBoard(4);
         GameScene second = GameScene.Load();
         Assert.Equal("0", second.UI.BestGame.text);
         second.Run("play");
@@ -298,7 +298,7 @@ public class GameTests
     public void AfterSignOutScoreReportsFail()
     {
         GPGDemo.OnLogOut();
-        GPGDemo.OnAddScoreToLeaderBorad(4);
+        GPGDemo.OnAddScoreToLeaderBoard(4);
         Assert.Equal(1, Logged("Update Score Fail"));
         long loaded = -1;
         GPGDemo.GetScore(best => loaded = best);
