@@ -27,7 +27,7 @@ public class GPGDemo : MonoBehaviour
     public static void LogIn()
     {
         Social.localUser.Authenticate((bool success) => {
-            if (success ==  true)
+            if (success)
             {
                 Debug.Log("Login Sucess");
             }
@@ -57,8 +57,7 @@ public class GPGDemo : MonoBehaviour
               LeaderboardCollection.Public,
               LeaderboardTimeSpan.AllTime,
               (data) => {
-                  IScore playerScore = data.PlayerScore;
-                  onLoaded(playerScore.value);
+                  onLoaded(data.PlayerScore.value);
                
               });
         

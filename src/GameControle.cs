@@ -138,10 +138,9 @@ public class GameControle : MonoBehaviour
         while (true)
         {
             int best = PlayerPrefs.GetInt("Astronauts");
-            // This equals spawnedAstronaut >= best. Once per run, after as many astronauts as the
-            // stored best, the next spawn is the best marker; with a best of 0 it is the very
-            // first spawn.
-            if (!shownBest && spawnedAstronaut - 1 >= best - 1)
+            // Once per run, after as many astronauts as the stored best, the next spawn is the best
+            // marker; with a best of 0 it is the very first spawn.
+            if (!shownBest && spawnedAstronaut >= best)
             {
                 spawnedAstronaut += 1;
                 shownBest = true;
@@ -154,7 +153,7 @@ public class GameControle : MonoBehaviour
                 if (counterToAsteroid >= toAsteroid)
                 {
                     counterToAsteroid = 0;
-                    toAsteroid = UnityEngine.Random.Range(3, 9);
+                    toAsteroid = Random.Range(3, 9);
                     spawned.Add(Generator.Generate("Asteroid_1"));
                 }
                 else

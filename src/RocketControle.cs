@@ -144,7 +144,7 @@ public class RocketControle : MonoBehaviour
 
         // Target tilt is 15 degrees at VelocityMax, opposite in sign to vx. For example, vx 4.5
         // gives -7.5 degrees, approached at a lerp rate of 5 per second.
-        transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(0, 0, -rigidbody.velocity.x * ((15) / GameControle.VelocityMax)), 5 * Time.deltaTime);
+        transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(0, 0, -rigidbody.velocity.x * (15 / GameControle.VelocityMax)), 5 * Time.deltaTime);
 
     }
 }
